@@ -56,6 +56,8 @@ namespace KBiHvintBD.Tests
             Assert.Equal(new Object[] { "ana" }, (Object[])vDataOut);
             Assert.Equal(1, this.Ingresar("", out vDataOut, out vError));
             Assert.Equal("Usuario no valido", vError);
+            this.host.Close();
+            Assert.Equal(1, this.Ingresar("ana", out vDataOut, out vError));
         }
 
         [Fact]

@@ -325,13 +325,13 @@ namespace KBiHvintBD
                 {
                     p_data_out = 0;
                     p_txtError = e.Message;
-                    return 0;
+                    return 1;
                 }
                 catch (System.TimeoutException e)
                 {
                     p_data_out = 0;
                     p_txtError = e.Message;
-                    return 0;
+                    return 1;
                 }
                 catch (System.Exception e)
                 {
