@@ -12,7 +12,7 @@ namespace KBiHvintBD
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     public interface IKBiHvint
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String pStServidor, String pStPuerto);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -36,8 +36,8 @@ namespace KBiHvintBD
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_Servidor;
+        private String g_Puerto;
 
         public KBiHvint()
         {
@@ -47,7 +47,7 @@ namespace KBiHvintBD
 
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA,this.g_valueB);
+            this.Set_Appserver(this.g_Servidor,this.g_Puerto);
             if ((this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)){ 
                 throw new System.Runtime.InteropServices.COMException(this.g_Txterror);
             }
@@ -292,11 +292,11 @@ namespace KBiHvintBD
         }
 
    
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String pStServidor, String pStPuerto)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            this.com = new KactusDiscovery.ServiceWrapper<KBiHvintBD.ServiceReference.IKBiHvintWCF>(valueA, valueB).Channel;
+            this.g_Servidor = pStServidor;
+            this.g_Puerto = pStPuerto;
+            this.com = new KactusDiscovery.ServiceWrapper<KBiHvintBD.ServiceReference.IKBiHvintWCF>(pStServidor, pStPuerto).Channel;
         }
      
         private void OnChannelFaulted(object sender, EventArgs e)
