@@ -352,9 +352,9 @@ namespace KBiHvintBD
             }
             try
             {
-                Object[] vDATAOUG;
-                int returnValue = this.com.Generic(vDataIN, out vDATAOUG);
-                pDataOUT = vDATAOUG;
+                Object[] vDataOUT;
+                int returnValue = this.com.Generic(vDataIN, out vDataOUT);
+                pDataOUT = vDataOUT;
                 return returnValue;
             }
             catch (System.ServiceModel.FaultException e)
