@@ -458,9 +458,7 @@ namespace KBiHvintBD
             try
             {
                 Object[] vDataIN = (Object[])pDataIN;
-                int vRetorno;
-                vRetorno = this.com.GenerarRMT(vDataIN);
-                return vRetorno;
+                return this.com.GenerarRMT(vDataIN);
             }
                 catch (System.ServiceModel.FaultException e)
             {
