@@ -31,7 +31,7 @@ namespace KBiHvintBD
     {
 
         private KBiHvintBD.ServiceReference.IKBiHvintWCF com;
-        private String MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         private Object g_data_in;
         private Object g_data_out;
@@ -172,7 +172,7 @@ namespace KBiHvintBD
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -200,7 +200,7 @@ namespace KBiHvintBD
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -228,7 +228,7 @@ namespace KBiHvintBD
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -256,7 +256,7 @@ namespace KBiHvintBD
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -283,7 +283,7 @@ namespace KBiHvintBD
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
             }
                 catch (System.Exception e)
                 {
@@ -363,11 +363,11 @@ namespace KBiHvintBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
             }
             catch (System.Exception e)
             {
@@ -387,11 +387,11 @@ namespace KBiHvintBD
             }
                 catch (System.ServiceModel.CommunicationException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -411,11 +411,11 @@ namespace KBiHvintBD
             }
                 catch (System.ServiceModel.CommunicationException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -441,11 +441,11 @@ namespace KBiHvintBD
             }
                 catch (System.ServiceModel.CommunicationException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -466,11 +466,11 @@ namespace KBiHvintBD
             }
                 catch (System.ServiceModel.CommunicationException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.Exception e)
             {
@@ -491,11 +491,11 @@ namespace KBiHvintBD
             }
                 catch (System.ServiceModel.CommunicationException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.MensajeInactividad);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + this.Message);
             }
                 catch (System.Exception e)
             {
